@@ -1,7 +1,5 @@
 using System.Collections.Generic;
 using System.IO;
-using System.Xml.Serialization;
-using TMPro;
 using UnityEngine;
 using Xunit;
 

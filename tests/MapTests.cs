@@ -1,7 +1,6 @@
 using System.IO;
 using System.Linq;
 using System.Xml.Serialization;
-using TMPro;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
