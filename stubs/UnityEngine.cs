@@ -367,7 +367,8 @@ namespace UnityEngine
 
         internal static void StartCoroutine(MonoBehaviour owner, IEnumerator body) => Step(new Routine { owner = owner, body = body });
 
-        // Runs a coroutine to its next yield: null waits a frame, WaitForSeconds waits game time.
+        // Runs a coroutine to its next yield: null waits a frame, WaitForSeconds waits game time
+        // (a thousandth less, so that frame times summed in floats do not cost a frame more).
         private static void Step(Routine routine)
         {
             routines.Remove(routine);

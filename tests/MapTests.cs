@@ -9,6 +9,7 @@ public class MapTests
 {
     static levelSelectScript Map => Engine.Find<levelSelectScript>();
     static levelSelectInfoScreen Panel => Engine.Find<uiWorldMap>().levelSelectInfoScreen;
+    static mapPointScript[] Points() => Map.containerPoints.transform.Cast<Transform>().Select(t => t.GetComponent<mapPointScript>()).ToArray();
     static Vector3 Rounded(Vector3 v) => new Vector3(Mathf.Round(v.x), Mathf.Round(v.y), Mathf.Round(v.z));
 
     // Starts the map and lets the player reach the saved point.
@@ -30,7 +31,7 @@ public class MapTests
         Play.Reset();
         Arrive();
 
-        mapPointScript[] points = Map.containerPoints.transform.Cast<Transform>().Select(t => t.GetComponent<mapPointScript>()).ToArray();
+        mapPointScript[] points = Points();
         Assert.Equal(new[] { 101, 102, 103, 104, 201, 202 }, points.Select(p => p.index));
         mapPointScript canyon = points.Single(p => p.index == 201);
         Assert.Equal(new Vector3(20, 1, 10), canyon.transform.position);
@@ -102,7 +103,7 @@ public class MapTests
         string loaded = null;
         SceneManager.scenes["sss"] = () => loaded = "sss";
         levelSelectScript map = Map;
-        mapPointScript meadow = map.containerPoints.transform.Cast<Transform>().Select(t => t.GetComponent<mapPointScript>()).Single(p => p.index == 102);
+        mapPointScript meadow = Points().Single(p => p.index == 102);
 
         Host.Run("key Space");
         Host.Run("frames 20");
