@@ -211,7 +211,10 @@ namespace UnityEngine
             public float until;
         }
 
-        public static T Find<T>() => objects.Where(o => o.activeInHierarchy).SelectMany(o => o.components).OfType<T>().FirstOrDefault();
+        // The components of the objects that are active in play.
+        private static IEnumerable<Component> Live() => objects.Where(o => o.activeInHierarchy).SelectMany(o => o.components);
+
+        public static T Find<T>() => Live().OfType<T>().FirstOrDefault();
 
         /// <summary>
         /// Builds a scene: every object gets its fields from build before any Awake runs.
@@ -239,7 +242,7 @@ namespace UnityEngine
         {
             inFrame = true;
             time += Time.deltaTime;
-            var live = objects.Where(o => o.activeInHierarchy).SelectMany(o => o.components).OfType<MonoBehaviour>().ToList();
+            var live = Live().OfType<MonoBehaviour>().ToList();
             foreach (var behaviour in live.Where(b => !b.started))
             {
                 behaviour.started = true;
