@@ -137,7 +137,7 @@ public class dataManager : MonoBehaviour
         foreach (PointClass p in worldObject.points) {
             // Drops the last two digits of the point index to get its area code, e.g. index 512
             // gives "5" and index 1203 gives "12". An index under 100 leaves an empty string here.
-            string area = p.index.ToString().Substring(0,((p.index.ToString()).Length-2));
+            string area = p.index.ToString().Substring(0, System.Math.Max(0, (p.index.ToString()).Length-2));
             Debug.Log("before " + area + $" length: {area.Length}");
 
             // Pads one-digit areas to match two-digit area codes, e.g. "5" becomes "05".

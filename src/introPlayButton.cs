@@ -35,15 +35,14 @@ public class introPlayButton : MonoBehaviour, IPointerEnterHandler
     public void OnPointerEnter(PointerEventData eventData) {
         Debug.Log("hover");
         GameObject smiley = Instantiate(smileyPrefab);
-        // Random.Range with int arguments excludes the upper bound, so only spawns 0 to 7 are
-        // used.
-        smiley.transform.position = spawns[Random.Range(0, 8)];
+        // Random.Range with int arguments excludes the upper bound, so spawns 0 to 8 are used.
+        smiley.transform.position = spawns[Random.Range(0, 9)];
     }
 
     public void ButtonPress() {
         for (int i=0; i<10; i++) {
                 GameObject smiley = Instantiate(smileyPrefab);
-                smiley.transform.position = spawns[Random.Range(0, 8)];
+                smiley.transform.position = spawns[Random.Range(0, 9)];
                 // Starts each figure up to 200 units lower, so the ones from a press arrive in a
                 // staggered way.
                 smiley.transform.position += new Vector3(0f, Random.Range(-200, 0), 0f);

@@ -49,10 +49,9 @@ public class levelSelectInfoScreen : MonoBehaviour
     void Update()
     {
         Vector3 temp = transform.eulerAngles;
-        // Eases raw Euler angles toward the camera's. Across the 0/360 wrap, this turns the long
-        // way round.
-        temp.y += (Camera.main.transform.eulerAngles.y - temp.y) * 0.2f * Time.deltaTime * 60f;
-        temp.z += (Camera.main.transform.eulerAngles.z - temp.z) * 0.2f * Time.deltaTime * 60f;
+        // Eases the Euler angles toward the camera's the short way round, also across 0/360.
+        temp.y += Mathf.DeltaAngle(temp.y, Camera.main.transform.eulerAngles.y) * 0.2f * Time.deltaTime * 60f;
+        temp.z += Mathf.DeltaAngle(temp.z, Camera.main.transform.eulerAngles.z) * 0.2f * Time.deltaTime * 60f;
         transform.eulerAngles = temp;
 
         // Width and depth follow the camera's FOV relative to 35, so the panel keeps roughly the

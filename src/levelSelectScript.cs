@@ -218,9 +218,9 @@ public class levelSelectScript : MonoBehaviour {
         }
 
 
-        // Input is read only once the player has reached the current point; otherwise the else
-        // branch keeps moving it there.
-        if (lr == true && up == true && fb == true)
+        // Input is read only once the player has reached the current point and no level is
+        // opening; otherwise the else branch keeps moving it there.
+        if (lr == true && up == true && fb == true && !openingLevel)
         {
             bool moved = false;
 

@@ -81,5 +81,6 @@ namespace UnityEngine
         public static float Round(float f) => (float)Math.Round(f);
         public static float Clamp(float value, float min, float max) => Math.Clamp(value, min, max);
         public static float Sin(float f) => (float)Math.Sin(f);
+        public static float DeltaAngle(float current, float target) => ((target - current) % 360f + 540f) % 360f - 180f;
     }
 }

@@ -44,17 +44,20 @@ public class DataTests
     {
         Play.Reset();
         string world = @"{ ""worldName"": ""w"", // a comment
-            ""areaCodes"": [{""code"": ""05"", ""offset"": {""x"": 5, ""y"": 0, ""z"": 0}},
+            ""areaCodes"": [{""code"": ""0"", ""offset"": {""x"": 0, ""y"": 3, ""z"": 0}},
+                            {""code"": ""05"", ""offset"": {""x"": 5, ""y"": 0, ""z"": 0}},
                             {""code"": ""12"", ""offset"": {""x"": 0, ""y"": 0, ""z"": 7}}],
             // points
             ""points"": [{""index"": 501, ""location"": {""x"": 1, ""y"": 1, ""z"": 1}, ""paths"": [0, 0, 0, 0]},
-                         {""index"": 1203, ""location"": {""x"": 1, ""y"": 1, ""z"": 1}, ""paths"": [0, 0, 0, 0]}],
+                         {""index"": 1203, ""location"": {""x"": 1, ""y"": 1, ""z"": 1}, ""paths"": [0, 0, 0, 0]},
+                         {""index"": 7, ""location"": {""x"": 1, ""y"": 1, ""z"": 1}, ""paths"": [0, 0, 0, 0]}],
             ""levels"": [] }";
 
         Host.Start("intro", world: world);
 
         Assert.Equal(new Vector3(6, 1, 1), dataManager.Instance.worldObject.points[0].location);
         Assert.Equal(new Vector3(1, 1, 8), dataManager.Instance.worldObject.points[1].location);
+        Assert.Equal(new Vector3(1, 4, 1), dataManager.Instance.worldObject.points[2].location);
     }
 
     [Fact]

@@ -119,6 +119,26 @@ public class MapTests
     }
 
     [Fact]
+    public void KeysWhileTheLevelOpens_NeitherMoveNorOpenItAgain()
+    {
+        string folder = Play.Reset();
+        Arrive();
+        int loads = 0;
+        SceneManager.scenes["sss"] = () => loads++;
+
+        Host.Run("key Space");
+        Host.Run("frames 5");
+        Host.Run("key Space");
+        Host.Run("key A");
+        Host.Run("frames 30");
+        Assert.Equal(new Vector3(0, 1, 10), Rounded(Map.transform.position));
+        Host.Run("frames 60");
+
+        Assert.Equal(1, loads);
+        Assert.Equal((1, 1), (ReadSave(folder).indexPointCurrent, ReadSave(folder).indexLevelCurrent));
+    }
+
+    [Fact]
     public void LevelWhosePresetIsMissing_StaysOnMap()
     {
         string folder = Play.Reset();
