@@ -283,8 +283,8 @@ public class dataManager : MonoBehaviour
             activeSave.status = "loaded";
         } else {
             Debug.LogWarning("\tSave file NOT found");
-            // The double cast truncates the stored value toward zero, e.g. 3.7 becomes 3.
-            activeSave.versionNumber = (int)(float)(presetObject.presets[0].vars.f.Find(x => x.label == "versionNumber").value);
+            // The cast truncates the stored value toward zero, e.g. 3.7 becomes 3.
+            activeSave.versionNumber = (int)(presetObject.presets[0].vars.f.Find(x => x.label == "versionNumber").value);
             activeSave.runCount = 0;
             activeSave.indexPointCurrent = 1;
             activeSave.status = "fresh";

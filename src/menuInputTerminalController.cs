@@ -40,7 +40,6 @@ public class menuInputTerminalController : MonoBehaviour
             commandChunkArray = args.ToArray();
 
             Debug.LogFormat("command: {0}", commandChunk);
-            var length = commandChunkArray.Length;
 
         }
 
