@@ -48,16 +48,16 @@ public class levelSelectInfoScreen : MonoBehaviour
     // Update is called once per frame
     void Update()
     {
-        Vector3 temp = transform.eulerAngles;
+        Vector3 angles = transform.eulerAngles;
         // Eases the Euler angles toward the camera's the short way round, also across 0/360.
-        temp.y += Mathf.DeltaAngle(temp.y, Camera.main.transform.eulerAngles.y) * 0.2f * Time.deltaTime * 60f;
-        temp.z += Mathf.DeltaAngle(temp.z, Camera.main.transform.eulerAngles.z) * 0.2f * Time.deltaTime * 60f;
-        transform.eulerAngles = temp;
+        angles.y += Mathf.DeltaAngle(angles.y, Camera.main.transform.eulerAngles.y) * 0.2f * Time.deltaTime * 60f;
+        angles.z += Mathf.DeltaAngle(angles.z, Camera.main.transform.eulerAngles.z) * 0.2f * Time.deltaTime * 60f;
+        transform.eulerAngles = angles;
 
         // Width and depth follow the camera's FOV relative to 35, so the panel keeps roughly the
         // same size on screen.
-        Vector3 temp2 = new Vector3(cameraWorldMap.targetFOV/35f, 1f, cameraWorldMap.targetFOV/35f);
-        transform.localScale += (temp2 - transform.localScale) * 0.2f * Time.deltaTime * 60f;
+        Vector3 targetScale = new Vector3(cameraWorldMap.targetFOV/35f, 1f, cameraWorldMap.targetFOV/35f);
+        transform.localScale += (targetScale - transform.localScale) * 0.2f * Time.deltaTime * 60f;
     }
 
     public void UpdateText(LevelClass level)

@@ -35,7 +35,7 @@ public class levelSelectScript : MonoBehaviour {
     public List<string> levelNames;
     public List<string> levelDescrip;
 
-    public List<levelSelectScript.Coord> points;
+    public List<Coord> points;
     public List<LevelClass> levels;
 
     /// <summary>
@@ -99,10 +99,10 @@ public class levelSelectScript : MonoBehaviour {
 
         // current is a soft index restored from the save, so it must be below points.Count or this
         // indexing throws.
-        LevelClass temp = levels.Find(x => x.pointIndex == points[current].hardIndex);
-        if(temp != null)
+        LevelClass currentLevel = levels.Find(x => x.pointIndex == points[current].hardIndex);
+        if(currentLevel != null)
         {
-            uiWorldMap.UpdateText(temp);
+            uiWorldMap.UpdateText(currentLevel);
         }
     }
 

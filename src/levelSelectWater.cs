@@ -9,7 +9,7 @@ public class levelSelectWater : MonoBehaviour
 
     private float jumpDelay, mag, max, min, counter;
     private Renderer rend;
-    private float scrollSpeed;
+    private float scrollOffset;
 
     // Start is called before the first frame update
     void Start()
@@ -26,9 +26,9 @@ public class levelSelectWater : MonoBehaviour
     // Update is called once per frame
     void Update()
     {
-        scrollSpeed += Time.deltaTime;
+        scrollOffset += Time.deltaTime;
 
-        rend.material.SetTextureOffset("_BaseMap", new Vector2(scrollSpeed, scrollSpeed));
+        rend.material.SetTextureOffset("_BaseMap", new Vector2(scrollOffset, scrollOffset));
 
         counter += Time.deltaTime * 0.6f;
 

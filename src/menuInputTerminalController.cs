@@ -13,15 +13,15 @@ public class menuInputTerminalController : MonoBehaviour
 
     public void submitTerminal()
     {
-        String getText = terminalInputField.GetComponent<TextMeshProUGUI>().text;
+        String inputText = terminalInputField.GetComponent<TextMeshProUGUI>().text;
 
-        // The field is cleared before parsing, so the text is read into getText first.
+        // The field is cleared before parsing, so the text is read into inputText first.
         GetComponent<TMP_InputField>().text = "";
 
-        Debug.Log(getText);
+        Debug.Log(inputText);
 
         // Newlines become spaces so that a multi-line entry splits like a single line.
-        foreach (String commandChunk in getText.Replace('\n', ' ').Replace('\r', ' ').Split(';'))
+        foreach (String commandChunk in inputText.Replace('\n', ' ').Replace('\r', ' ').Split(';'))
         {
             
 
