@@ -114,7 +114,8 @@ public class MapTests
         Assert.Equal("meadow", SettingsScript.Instance.activePreset.name);
         Assert.Equal(0f, meadow.baseTarg.z);
         Assert.True(map.cube.transform.position.y < map.transform.position.y - 1);
-        Assert.Equal((1, 1), (ReadSave(folder).indexPointCurrent, ReadSave(folder).indexLevelCurrent));
+        SaveDataClass save = ReadSave(folder);
+        Assert.Equal((1, 1), (save.indexPointCurrent, save.indexLevelCurrent));
         Assert.Equal("sss", loaded);
     }
 
@@ -135,7 +136,8 @@ public class MapTests
         Host.Run("frames 60");
 
         Assert.Equal(1, loads);
-        Assert.Equal((1, 1), (ReadSave(folder).indexPointCurrent, ReadSave(folder).indexLevelCurrent));
+        SaveDataClass save = ReadSave(folder);
+        Assert.Equal((1, 1), (save.indexPointCurrent, save.indexLevelCurrent));
     }
 
     [Fact]
